@@ -1,0 +1,9 @@
+namespace BFClientTools
+{
+    public static class BFPublicEnums
+    {
+        public enum BFLogModeEnum { WriteAll }
+
+        public enum BFLogLevelEnum { Error, Info }
+    }
+}
