@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using System.Drawing;
 using System.IO;
@@ -20,6 +21,7 @@ namespace BFDirectX
         /// </summary>
         public static Bitmap LoadImageWithWicTHROWS(byte[] dataIn)
         {
+            GCHandle dataInPin = default;
             try
             {
                 if (dataIn is null || dataIn.Length == 0) { throw new Exception("DataIn is NULL."); }
@@ -27,8 +29,9 @@ namespace BFDirectX
                 IWICImagingFactory comIWICImagingFactory = (IWICImagingFactory)new WicImagingFactory();
 
                 comIWICImagingFactory.CreateStream(out IWICStream comIWICStreamIn).ThrowOnError(true);
-                // The WIC stream reads straight from dataIn, so the array must stay untouched
-                // until decoding is done.
+                // The WIC stream reads straight from dataIn, so the array stays pinned until
+                // decoding is done.
+                dataInPin = GCHandle.Alloc(dataIn, GCHandleType.Pinned);
                 comIWICStreamIn.InitializeFromMemory(dataIn, dataIn.Length);
 
                 comIWICImagingFactory.CreateDecoderFromStream(comIWICStreamIn, IntPtr.Zero, WICDecodeOptions.WICDecodeMetadataCacheOnDemand, out IWICBitmapDecoder comIWICBitmapDecoderIn).ThrowOnError(true);
@@ -72,6 +75,10 @@ namespace BFDirectX
             {
                 BFLog.Write(ex, BFLogModeEnum.WriteAll, BFLogLevelEnum.Error, nameof(LoadImageWithWicTHROWS));
                 throw new Exception("Failed to call LoadImageFallbackTHROWS.");
+            }
+            finally
+            {
+                if (dataInPin.IsAllocated) { dataInPin.Free(); }
             }
         }
     }

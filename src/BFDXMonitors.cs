@@ -46,7 +46,7 @@ namespace BFDirectX
 
                                         uint Numerator = curDisplayModeDXGI.RefreshRate.Numerator;
                                         uint Denominator = curDisplayModeDXGI.RefreshRate.Denominator;
-                                        bool isInterlaced = (curDisplayModeDXGI.ScanlineOrdering != DXGI_MODE_SCANLINE_ORDER.DXGI_MODE_SCANLINE_ORDER_PROGRESSIVE);
+                                        bool isInterlaced = (curDisplayModeDXGI.ScanlineOrdering > DXGI_MODE_SCANLINE_ORDER.DXGI_MODE_SCANLINE_ORDER_PROGRESSIVE);
 
                                         if (isInterlaced)
                                         {

@@ -1,5 +1,5 @@
 // Stand-in for the display device behind DXGI: one adapter, with an output for each screen of
-// System.Windows.Forms.Screen.AllScreens; each lists its size at 60/1, and at 60000/1001 interlaced when asked.
+// System.Windows.Forms.Screen.AllScreens; each lists its size at 60/1 (scanline order unspecified), and at 60000/1001 interlaced when asked.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +12,7 @@ namespace DirectN
     [Flags]
     public enum DXGI_ENUM_MODES { DXGI_ENUM_MODES_INTERLACED = 1, DXGI_ENUM_MODES_SCALING = 2 }
 
-    public enum DXGI_MODE_SCANLINE_ORDER { DXGI_MODE_SCANLINE_ORDER_PROGRESSIVE = 1, DXGI_MODE_SCANLINE_ORDER_UPPER_FIELD_FIRST = 2 }
+    public enum DXGI_MODE_SCANLINE_ORDER { DXGI_MODE_SCANLINE_ORDER_UNSPECIFIED, DXGI_MODE_SCANLINE_ORDER_PROGRESSIVE = 1, DXGI_MODE_SCANLINE_ORDER_UPPER_FIELD_FIRST = 2 }
 
     public struct tagRECT
     {
@@ -58,7 +58,7 @@ namespace DirectN
             tagRECT rect = output.Object.GetDesc().DesktopCoordinates;
             DXGI_MODE_DESC mode = new DXGI_MODE_DESC { Width = (uint)(rect.right - rect.left), Height = (uint)(rect.bottom - rect.top) };
             mode.RefreshRate = new DXGI_RATIONAL { Numerator = 60, Denominator = 1 };
-            mode.ScanlineOrdering = DXGI_MODE_SCANLINE_ORDER.DXGI_MODE_SCANLINE_ORDER_PROGRESSIVE;
+            mode.ScanlineOrdering = DXGI_MODE_SCANLINE_ORDER.DXGI_MODE_SCANLINE_ORDER_UNSPECIFIED;
             yield return mode;
             if (!flags.HasFlag(DXGI_ENUM_MODES.DXGI_ENUM_MODES_INTERLACED)) { yield break; }
             mode.RefreshRate = new DXGI_RATIONAL { Numerator = 60000, Denominator = 1001 };
