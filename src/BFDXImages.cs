@@ -68,7 +68,7 @@ namespace BFDirectX
                     // incomplete image.
                     comIWICBitmapEncoderOut.Commit().ThrowOnError(true);
 
-                    return BFImage.LoadBitmapTHROWS((Stream)memoryStreamOut, true);
+                    return BFImage.LoadBitmapTHROWS(memoryStreamOut, true);
                 }
             }
             catch (Exception ex)

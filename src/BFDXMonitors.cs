@@ -40,10 +40,8 @@ namespace BFDirectX
                                 {
                                     // Interlaced and scaled modes are requested too, so duplicate
                                     // resolutions with different scaling can appear.
-                                    foreach (DXGI_MODE_DESC item in comIDXGIOutput.GetDisplayModeList(format, DXGI_ENUM_MODES.DXGI_ENUM_MODES_INTERLACED | DXGI_ENUM_MODES.DXGI_ENUM_MODES_SCALING))
+                                    foreach (DXGI_MODE_DESC curDisplayModeDXGI in comIDXGIOutput.GetDisplayModeList(format, DXGI_ENUM_MODES.DXGI_ENUM_MODES_INTERLACED | DXGI_ENUM_MODES.DXGI_ENUM_MODES_SCALING))
                                     {
-                                        DXGI_MODE_DESC curDisplayModeDXGI = item;
-
                                         uint Numerator = curDisplayModeDXGI.RefreshRate.Numerator;
                                         uint Denominator = curDisplayModeDXGI.RefreshRate.Denominator;
                                         bool isInterlaced = (curDisplayModeDXGI.ScanlineOrdering > DXGI_MODE_SCANLINE_ORDER.DXGI_MODE_SCANLINE_ORDER_PROGRESSIVE);
