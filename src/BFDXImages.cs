@@ -36,8 +36,8 @@ namespace BFDirectX
 
                 comIWICImagingFactory.CreateDecoderFromStream(comIWICStreamIn, IntPtr.Zero, WICDecodeOptions.WICDecodeMetadataCacheOnDemand, out IWICBitmapDecoder comIWICBitmapDecoderIn).ThrowOnError(true);
                 // Only the first frame is used; later frames of multi-frame images are dropped.
-                comIWICBitmapDecoderIn.GetFrame(0, out IWICBitmapFrameDecode comIWBitmapFrameDecode).ThrowOnError(true);
-                comIWBitmapFrameDecode.GetSize(out uint size_width, out uint size_height).ThrowOnError(true);
+                comIWICBitmapDecoderIn.GetFrame(0, out IWICBitmapFrameDecode comIWICBitmapFrameDecode).ThrowOnError(true);
+                comIWICBitmapFrameDecode.GetSize(out uint width, out uint height).ThrowOnError(true);
 
                 using (MemoryStream memoryStreamOut = new MemoryStream())
                 {
@@ -59,9 +59,9 @@ namespace BFDirectX
                     // Frame setup has to run Initialize, then SetSize, then SetPixelFormat before
                     // WriteSource.
                     comIWICBitmapFrameEncodeOut.Initialize(comPropertyBag2Out);
-                    comIWICBitmapFrameEncodeOut.SetSize(size_width, size_height).ThrowOnError(true);
+                    comIWICBitmapFrameEncodeOut.SetSize(width, height).ThrowOnError(true);
                     comIWICBitmapFrameEncodeOut.SetPixelFormat(ref pixelFormatBGRA).ThrowOnError(true);
-                    comIWICBitmapFrameEncodeOut.WriteSource(comIWBitmapFrameDecode, IntPtr.Zero).ThrowOnError(true);
+                    comIWICBitmapFrameEncodeOut.WriteSource(comIWICBitmapFrameDecode, IntPtr.Zero).ThrowOnError(true);
 
                     comIWICBitmapFrameEncodeOut.Commit().ThrowOnError(true);
                     // The frame must be committed before the encoder, or the stream holds an

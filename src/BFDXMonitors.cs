@@ -42,22 +42,22 @@ namespace BFDirectX
                                     // resolutions with different scaling can appear.
                                     foreach (DXGI_MODE_DESC curDisplayModeDXGI in comIDXGIOutput.GetDisplayModeList(format, DXGI_ENUM_MODES.DXGI_ENUM_MODES_INTERLACED | DXGI_ENUM_MODES.DXGI_ENUM_MODES_SCALING))
                                     {
-                                        uint Numerator = curDisplayModeDXGI.RefreshRate.Numerator;
-                                        uint Denominator = curDisplayModeDXGI.RefreshRate.Denominator;
+                                        uint numerator = curDisplayModeDXGI.RefreshRate.Numerator;
+                                        uint denominator = curDisplayModeDXGI.RefreshRate.Denominator;
                                         bool isInterlaced = (curDisplayModeDXGI.ScanlineOrdering > DXGI_MODE_SCANLINE_ORDER.DXGI_MODE_SCANLINE_ORDER_PROGRESSIVE);
 
                                         if (isInterlaced)
                                         {
                                             // For interlaced modes the numerator is halved; for
                                             // example 60000/1001 becomes 30000/1001.
-                                            Numerator /= 2;
+                                            numerator /= 2;
                                         }
 
                                         BFMonitorDisplayMode displayMode = new BFMonitorDisplayMode(
                                             (int)curDisplayModeDXGI.Width,
                                             (int)curDisplayModeDXGI.Height,
                                             32,
-                                            new BFMonitorRefreshRate((int)Numerator, (int)Denominator, isInterlaced));
+                                            new BFMonitorRefreshRate((int)numerator, (int)denominator, isInterlaced));
 
                                         modesDirectX.Add(displayMode);
                                     }

@@ -18,14 +18,14 @@ namespace BFDirectX
                 // Default properties leave pixel format and DPI for Direct2D to choose.
                 D2D1_RENDER_TARGET_PROPERTIES renderTargetProperties = default;
 
-                D2D1_HWND_RENDER_TARGET_PROPERTIES hWNDRenderTargetProperties = default;
-                hWNDRenderTargetProperties.hwnd = windowHandle;
+                D2D1_HWND_RENDER_TARGET_PROPERTIES hwndRenderTargetProperties = default;
+                hwndRenderTargetProperties.hwnd = windowHandle;
                 // The target size is fixed and does not follow the window's real client size.
-                hWNDRenderTargetProperties.pixelSize = new D2D_SIZE_U { width = 500, height = 500 };
+                hwndRenderTargetProperties.pixelSize = new D2D_SIZE_U { width = 500, height = 500 };
 
                 // The render target is a raw interface, not an IComObject, so no using block
                 // releases it.
-                comID2D1Factory.Object.CreateHwndRenderTarget(ref renderTargetProperties, ref hWNDRenderTargetProperties, out ID2D1HwndRenderTarget id2D1HwndRenderTarget).ThrowOnError(true);
+                comID2D1Factory.Object.CreateHwndRenderTarget(ref renderTargetProperties, ref hwndRenderTargetProperties, out ID2D1HwndRenderTarget id2D1HwndRenderTarget).ThrowOnError(true);
 
                 // Drawing calls are only valid between BeginDraw and EndDraw; an exception thrown
                 // before EndDraw leaves the frame open.
